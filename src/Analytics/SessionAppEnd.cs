@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace LoG.Analytics
+{
+	[JsonObject (MemberSerialization.OptIn)]
+	public class SessionAppEnd : AnalyticsEvent
+	{
+		/// <summary>
+		/// Carries only the base fields: session id, event id and time.
+		/// </summary>
+		public SessionAppEnd() : base() { }
+	}
+}

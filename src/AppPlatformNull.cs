@@ -1,0 +1,6 @@
+namespace LoG
+{
+    public class AppPlatformNull : AppPlatform
+    {
+    } 
+}

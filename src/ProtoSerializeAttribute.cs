@@ -1,0 +1,11 @@
+using System;
+
+namespace LoG
+{
+	/// <summary>
+	/// Marker attribute with no members.
+	/// </summary>
+	public class ProtoSerializeAttribute : Attribute
+	{
+	}
+}
