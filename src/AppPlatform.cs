@@ -1,6 +1,5 @@
 using Cysharp.Threading.Tasks;
 using LoG.Core.Injection;
-using LoG.Core.Kernel;
 using System;
 using UnityEngine;
 

@@ -25,6 +25,13 @@ namespace LoG
 			await base.InitializeAsync();
 			// Kept static so static Steamworks hooks can log; cleared again in Shutdown.
 			_staticLog = _log;
+			IsSteamworksInitialized = SteamAPI.Init();
+			if (IsSteamworksInitialized)
+			{
+				_steamAPIwarningMessageHook = (severity, text) => _staticLog.Error(text.ToString());
+				SteamUtils.SetWarningMessageHook(_steamAPIwarningMessageHook);
+				RegisterCallbacks();
+			}
 		}
 
 		public override void Shutdown()

@@ -1,7 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
 using LoG.Core.Injection;
-using Unity.Profiling;
 using UnityEngine;
 
 namespace LoG

@@ -68,7 +68,7 @@ namespace LoG
             }
         }
 
-        public void CmdClearError()
+        public void CmdClearError(string[] args)
         {
             _parent.ClearFirstExceptionOnScreen();
         }

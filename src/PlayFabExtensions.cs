@@ -30,6 +30,15 @@ namespace LoG
             return null;
         }
 
+        /// <summary>
+        /// Writes the error's report to the log as an error and returns its outcome.
+        /// </summary>
+        public static AccountOutcome ToLogMessage(this PlayFabError error, Log log)
+        {
+            log.Error(error.GenerateErrorReport());
+            return error.ToAccountOutcome();
+        }
+
         public static AccountOutcome ToAccountOutcome(this PlayFabError error)
         {
             switch (error.Error)

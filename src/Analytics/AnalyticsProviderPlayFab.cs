@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using PlayFab;
@@ -61,7 +62,7 @@ namespace LoG.Analytics
         {
             void OnResponse(IEnumerable<AnalyticsEvent> batch, WriteEventsResponse response)
             {
-                EventCache.Remove(batch);
+                EventCache.RemoveAll(batch.Contains);
                 IsFlushingEventsCache = false;
             }
 

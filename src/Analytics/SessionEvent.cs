@@ -20,5 +20,38 @@ namespace LoG.Analytics
 		[JsonIgnore] protected bool IsDurationActive => _realtimeAtStart != null;
 
 		protected SessionEvent() : base() { }
+
+		/// <summary>
+		/// Starts the duration and sets StartUtc; false when it is already running.
+		/// </summary>
+		public bool StartDuration()
+		{
+			if (IsDurationActive)
+			{
+				return false;
+			}
+
+			_realtimeAtStart = Stopwatch.StartNew();
+			StartUtc = DateTime.UtcNow;
+			EndUtc = null;
+			Duration = null;
+			return true;
+		}
+
+		/// <summary>
+		/// Ends the duration and sets EndUtc and Duration in seconds; false when it is not running.
+		/// </summary>
+		public bool EndDuration()
+		{
+			if (!IsDurationActive)
+			{
+				return false;
+			}
+
+			EndUtc = DateTime.UtcNow;
+			Duration = _realtimeAtStart.Elapsed.TotalSeconds;
+			_realtimeAtStart = null;
+			return true;
+		}
 	}
 }
