@@ -357,6 +357,11 @@ namespace UnityEngine
 		{
 			var copy = (Component)CloneObject();
 			copy._awake = false;
+			if (copy is Behaviour behaviour)
+			{
+				behaviour._started = false;
+				behaviour._enableSent = false;
+			}
 			copy.gameObject = owner;
 			return copy;
 		}
@@ -396,7 +401,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		private bool _enabled = true;
-		private bool _enableSent;
+		internal bool _enableSent;
 		internal bool _started;
 
 		public bool enabled

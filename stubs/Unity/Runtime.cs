@@ -118,15 +118,13 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The stand-in's asset registry, the host's part: stores an asset under a Resources path.
-		/// A game object becomes a prefab: out of every scene, sent no messages, copied active.
+		/// A game object becomes a prefab: out of every scene and sent no more messages.
 		/// </summary>
 		public static void Register(string path, Object asset)
 		{
 			if (asset is GameObject prefab)
 			{
-				prefab.SetActive(false);
 				prefab._isAsset = true;
-				prefab.SetActive(true);
 				GameObject.All.Remove(prefab);
 			}
 			_assets[path] = asset;
