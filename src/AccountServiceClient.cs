@@ -117,6 +117,7 @@ namespace LoG
 				return accountError;
 			}
 
+			await user.LoginAccountAsync(OnLogin("LoginWithEmailAddressAsync", result));
 			OnAuthSuccess?.Invoke();
 
 			// accountError is null here, so success returns null.
