@@ -66,6 +66,13 @@ namespace LoG.Analytics
                 IsFlushingEventsCache = false;
             }
 
+            // The batch stays queued for the next commit.
+            void OnError(PlayFabError error)
+            {
+                Log.Error("WriteEvents: " + error.GenerateErrorReport());
+                IsFlushingEventsCache = false;
+            }
+
             // Skips when a batch is already in flight, when nothing is queued, or before the
             // player entity has signed in; the events remain queued for a later commit.
             if (IsFlushingEventsCache)
@@ -89,7 +96,8 @@ namespace LoG.Analytics
 
             PrintRequestContents(request);
 
-            OnResponse(eventList, new WriteEventsResponse());
+            IsFlushingEventsCache = true;
+            PlayFabEventsAPI.WriteEvents(request, response => OnResponse(eventList, response), OnError);
         }
 
         /// <summary>
@@ -121,9 +129,13 @@ namespace LoG.Analytics
         }
 
         private void Print(AnalyticsEvent @event)
-        {}
+        {
+            Log.Trace(@event.Name + ": " + JsonConvert.SerializeObject(@event, _serializerSettings));
+        }
 
         private void PrintRequestContents(WriteEventsRequest request)
-        {}
+        {
+            Log.Trace("WriteEvents: " + JsonConvert.SerializeObject(request, _serializerSettings));
+        }
     }
 }
