@@ -81,7 +81,7 @@ namespace LoG
         {
             float combinedRadius = radius1 + radius2;
             float xDif = pos1.x - pos2.x;
-            float zDif = pos1.y - pos2.y;
+            float zDif = pos1.z - pos2.z;
             if (xDif * xDif + zDif * zDif <= combinedRadius * combinedRadius)
                 return true;
             return false;
