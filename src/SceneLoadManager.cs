@@ -132,7 +132,7 @@ namespace LoG
 				childInjector.BindAndInject(sceneObject);
 
 				// Wait for scene to activate.
-				sceneLoaded.ActivateAsync();
+				await sceneLoaded.ActivateAsync();
 				while (!sceneLoaded.Scene.isLoaded)
 				{
 					await UniTask.Yield();
