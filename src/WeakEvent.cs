@@ -78,13 +78,23 @@ namespace LoG
 		public static WeakEvent<T> operator +(WeakEvent<T> weakEvent, WeakEventDelegate<T> handler)
 		{
 			weakEvent._handlers ??= new List<WeakEventDelegate<T>>();
-			weakEvent._handlers.Add(handler);
+			lock (weakEvent._handlers)
+			{
+				weakEvent._handlers.Add(handler);
+			}
 			return weakEvent;
 		}
 
 		public static WeakEvent<T> operator -(WeakEvent<T> weakEvent, WeakEventDelegate<T> handler)
 		{
-			weakEvent._handlers?.RemoveAll(h => h.Matches(handler));
+			// A finalizer may unsubscribe, so the list is only touched under its lock.
+			if (weakEvent._handlers != null)
+			{
+				lock (weakEvent._handlers)
+				{
+					weakEvent._handlers.RemoveAll(h => h.Matches(handler));
+				}
+			}
 			return weakEvent;
 		}
 
@@ -93,8 +103,18 @@ namespace LoG
 		/// </summary>
 		public void Raise(T arg)
 		{
-			_handlers?.RemoveAll(h => !h.IsAlive);
-			foreach (WeakEventDelegate<T> handler in _handlers?.ToArray() ?? Array.Empty<WeakEventDelegate<T>>())
+			if (_handlers == null)
+			{
+				return;
+			}
+
+			WeakEventDelegate<T>[] handlers;
+			lock (_handlers)
+			{
+				_handlers.RemoveAll(h => !h.IsAlive);
+				handlers = _handlers.ToArray();
+			}
+			foreach (WeakEventDelegate<T> handler in handlers)
 			{
 				handler.Invoke(new object[] { arg });
 			}
