@@ -1,6 +1,7 @@
 // Stand-in for Utf8Json's JsonSerializer (not the real package): JSON text is written and read by
 // Newtonsoft.Json, with the resolver's formatters bridged in as converters.
 using System;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -32,9 +33,14 @@ namespace Utf8Json
             }
         }
 
+        private static readonly ConditionalWeakTable<IJsonFormatterResolver, JsonSerializerSettings> _settings = new();
+
+        /// <summary>
+        /// One settings object per resolver, so Newtonsoft builds each type's contract once.
+        /// </summary>
         private static JsonSerializerSettings Settings(IJsonFormatterResolver resolver)
         {
-            return new JsonSerializerSettings { ContractResolver = new FormatterContractResolver(resolver) };
+            return _settings.GetValue(resolver, r => new JsonSerializerSettings { ContractResolver = new FormatterContractResolver(r) });
         }
 
         private sealed class FormatterContractResolver : DefaultContractResolver
