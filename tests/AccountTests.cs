@@ -127,12 +127,12 @@ namespace LoG.Tests
 			var (client, users, _) = await MakeAsync();
 			await users.LoginCurrentUserWithEmailAddressAsync();
 			Assert.Null(await client.SendEmailAddressVerificationAsync("a@example.com"));
-			TimeSpan interval = TimeSpan.FromMilliseconds(5), timeout = TimeSpan.FromMilliseconds(50);
+			TimeSpan interval = TimeSpan.FromSeconds(0.05), timeout = TimeSpan.FromSeconds(0.5);
 
 			Assert.Equal(AccountOutcome.EmailAddressNotVerified, (await client.IsEmailAddressVerifiedAsync("a@example.com")).Outcome);
-			Assert.Equal(AccountOutcome.EmailVerificationTimeout, (await client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout)).Outcome);
+			Assert.Equal(AccountOutcome.EmailVerificationTimeout, Frames.Pump(client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout)).Outcome);
 			PlayFabTitleService.Instance.ConfirmContactEmail("a@example.com");
-			Assert.Null(await client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout));
+			Assert.Null(Frames.Pump(client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout)));
 		}
 
 		[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -90,15 +89,15 @@ namespace LoG.Tests
 		}
 
 		[Fact]
-		public async Task PostEventAsyncWaitsUntilStopped()
+		public void PostEventAsyncWaitsUntilStopped()
 		{
 			TestAudioManager audio = Create();
 			UniTask<bool> posting = audio.PostEventAsync(Event(7));
-			await Task.Delay(50);
+			Application.RunFrame(Frames.DeltaTime);
 			Assert.False(posting.GetAwaiter().IsCompleted);
 
 			audio.Last.End();
-			Assert.Equal((false, true), await posting.TimeoutWithoutException(TimeSpan.FromSeconds(5)));
+			Assert.Equal((false, true), Frames.Pump(posting.TimeoutWithoutException(TimeSpan.FromSeconds(5))));
 		}
 
 		[Fact]

@@ -35,10 +35,10 @@ namespace LoG.Tests
 
 		static V F(float value) => new V { PropertyName = "_F", Type = ShaderPropertyType.Float, FloatValue = value };
 
-		static MaterialPropertyBlock Block(Renderer renderer)
+		static MaterialPropertyBlock Block(Renderer renderer, int slot = 0)
 		{
 			var block = new MaterialPropertyBlock();
-			renderer.GetPropertyBlock(block, 0);
+			renderer.GetPropertyBlock(block, slot);
 			return block;
 		}
 
@@ -67,6 +67,21 @@ namespace LoG.Tests
 			mpo.MaterialOverrides[0].Active = true;
 			mpo.enabled = false;
 			Assert.True(Block(renderer).isEmpty);
+		}
+
+		[Fact]
+		public void InstantiatedOverrideDrivesOnlyItsOwnRenderer()
+		{
+			var prefab = Make(out Renderer prefabRenderer, 0, 1, null, F(4));
+			prefab.gameObject.SetActive(false);
+
+			var copy = Object.Instantiate(prefab);
+			copy.gameObject.SetActive(true);
+
+			Assert.Same(copy.GetComponent<Renderer>(), copy.Renderers[0]);
+			Assert.NotSame(prefab.MaterialOverrides[0], copy.MaterialOverrides[0]);
+			Assert.Equal(4f, Block(copy.GetComponent<Renderer>()).GetFloat("_F"));
+			Assert.True(Block(prefabRenderer).isEmpty);
 		}
 
 		[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using LoG.Core.Injection;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -36,13 +35,13 @@ namespace LoG.Tests
 		}
 
 		[Fact]
-		public async Task LoadSceneAtOffsetThenUnloadIt()
+		public void LoadSceneAtOffsetThenUnloadIt()
 		{
 			var (loader, manager) = Start();
 			var progress = new Progress();
 			var reference = Register(_ => new GameObject("Ground").transform.position = new Vector3(1, 0, 0));
 
-			SceneObject level = await manager.LoadSceneAsync(reference, new Vector3(10, 0, 0), new Vector3(0, 90, 0), loader.Injector, progress);
+			SceneObject level = Frames.Pump(manager.LoadSceneAsync(reference, new Vector3(10, 0, 0), new Vector3(0, 90, 0), loader.Injector, progress));
 			Probe probe = level.CreateGameObject<Probe>("Probe");
 			Probe bare = new SceneObject(level.SceneInstance).CreateGameObject<Probe>("Bare");
 
@@ -57,7 +56,7 @@ namespace LoG.Tests
 			Assert.Null(bare.Scene);
 			Assert.Equal(level.Scene, bare.gameObject.scene);
 
-			await manager.UnloadSceneAsync(level);
+			Frames.Pump(manager.UnloadSceneAsync(level));
 
 			Assert.False(level.IsLoaded);
 			Assert.True(probe == null);
@@ -65,37 +64,37 @@ namespace LoG.Tests
 		}
 
 		[Fact]
-		public async Task UnloadSkipsStartupScenesAndBadReferencesLoadNothing()
+		public void UnloadSkipsStartupScenesAndBadReferencesLoadNothing()
 		{
 			var (loader, manager) = Start();
 			var startup = new SceneObject(SceneManager.GetSceneAt(0));
 			var kept = new GameObject("Kept").UnderScene(startup.Scene);
-			SceneObject level = await manager.LoadSceneAsync(Register(null), loader.Injector);
+			SceneObject level = Frames.Pump(manager.LoadSceneAsync(Register(null), loader.Injector));
 
-			await manager.UnloadScenesAsync(new[] { startup, level });
-			await manager.UnloadSceneAsync(startup);
+			Frames.Pump(manager.UnloadScenesAsync(new[] { startup, level }));
+			Frames.Pump(manager.UnloadSceneAsync(startup));
 
 			Assert.True(startup.IsLoaded && kept.activeSelf);
 			Assert.False(level.IsLoaded);
-			Assert.Null(await manager.LoadSceneAsync(new AssetReferenceScene("not a guid"), loader.Injector));
+			Assert.Null(Frames.Pump(manager.LoadSceneAsync(new AssetReferenceScene("not a guid"), loader.Injector)));
 			loader.Shutdown();
 		}
 
 		[Fact]
-		public async Task LoadReportsIntoItsOwnProgressChild()
+		public void LoadReportsIntoItsOwnProgressChild()
 		{
 			var (loader, manager) = Start();
 			var progress = new Progress();
 			progress.Add();
 
-			await manager.LoadSceneAsync(Register(null), loader.Injector, progress);
+			Frames.Pump(manager.LoadSceneAsync(Register(null), loader.Injector, progress));
 
 			Assert.Equal(0.5f, progress.Value);
 			loader.Shutdown();
 		}
 
 		[Fact]
-		public async Task RaycastsSeeOnlyTheirSceneInDistanceOrder()
+		public void RaycastsSeeOnlyTheirSceneInDistanceOrder()
 		{
 			var (loader, manager) = Start();
 			var reference = Register(_ =>
@@ -105,7 +104,7 @@ namespace LoG.Tests
 					new GameObject("Box" + i, typeof(BoxCollider)).transform.position = new Vector3(0, 0, i * 10);
 				}
 			});
-			SceneObject range = await manager.LoadSceneAsync(reference, loader.Injector);
+			SceneObject range = Frames.Pump(manager.LoadSceneAsync(reference, loader.Injector));
 			PhysicsWorld physics = range.Injector.BindAndInject(new PhysicsWorld());
 			physics.InitScene(range);
 			var startup = new PhysicsWorld();

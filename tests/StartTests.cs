@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using Cysharp.Threading.Tasks;
 using LoG;
 using UnityEngine;
 using Xunit;
@@ -29,6 +32,53 @@ namespace LoG.Tests
 				Steps.Add("Shutdown");
 				OnShutdownComplete(false);
 			}
+		}
+
+		public class YieldCommandlet : Commandlet
+		{
+			public static (int Frame, int Thread) Resumed;
+
+			public override void Initialize()
+			{
+				base.Initialize();
+				OnInitializeComplete();
+			}
+
+			public override void Execute()
+			{
+				_ = ExecuteAsync();
+			}
+
+			private async UniTask ExecuteAsync()
+			{
+				await UniTask.Yield();
+				Resumed = (Time.frameCount, Environment.CurrentManagedThreadId);
+				OnExecuteComplete();
+			}
+
+			public override void Shutdown()
+			{
+				OnShutdownComplete(false);
+			}
+		}
+
+		[Fact]
+		public void YieldResumesCommandletOnPumpingThreadNextFrame()
+		{
+			Resources.Register("Commandlets/Yield", new GameObject("Yield", typeof(YieldCommandlet)));
+			var loader = new CommandletLoader();
+			loader.Initialize();
+			bool completed = false;
+			loader.EventCommandletCompleted += _ => completed = true;
+
+			loader.ExecuteCommandlet("Yield");
+			Thread.Sleep(50);
+			Assert.False(completed);
+
+			Application.RunFrame(Frames.DeltaTime);
+			Assert.True(completed);
+			Assert.Equal((Time.frameCount, Environment.CurrentManagedThreadId), YieldCommandlet.Resumed);
+			loader.Shutdown();
 		}
 
 		[Fact]

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
+using Cysharp.Threading.Tasks;
 using LoG.Memory;
 using UnityEngine;
 using Xunit;
@@ -65,14 +65,15 @@ namespace LoG.Tests
 			injector.Bind(new Log("Test"));
 			TestManager failing = injector.Inject(new TestManagerBolt());
 			TestManager finishing = injector.Inject(new TestManagerBolt());
-			Task failed = Task.Run(async () => await failing.WaitForFinishAsync());
-			Task finished = Task.Run(async () => await finishing.WaitForFinishAsync());
-			Assert.False(Task.WaitAny(new[] { failed, finished }, 100) >= 0);
+			UniTask failed = failing.WaitForFinishAsync();
+			UniTask finished = finishing.WaitForFinishAsync();
+			Application.RunFrame(Frames.DeltaTime);
+			Assert.False(failed.GetAwaiter().IsCompleted || finished.GetAwaiter().IsCompleted);
 
 			new LogManager().ClearFirstExceptionOnScreen();
 			failing.Fail("timed out");
 			finishing.Finish();
-			Assert.True(Task.WaitAll(new[] { failed, finished }, 5000));
+			Frames.Pump(UniTask.WhenAll(failed, finished));
 			Assert.Equal("timed out", LogManager.FirstExceptionOnScreen);
 		}
 

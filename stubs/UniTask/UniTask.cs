@@ -1,10 +1,13 @@
 // Stand-in for Cysharp's UniTask (Cysharp.Threading.Tasks.UniTask, not the real package): the members
-// src/ calls, each handing on to a System.Threading.Tasks.Task.
+// src/ calls, each handing on to a System.Threading.Tasks.Task; Yield and Delay run on the Unity
+// stand-in's frame pump.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Cysharp.Threading.Tasks
 {
@@ -22,17 +25,31 @@ namespace Cysharp.Threading.Tasks
 
         internal Task AsTask() => _task ?? Task.CompletedTask;
 
-        public Awaiter GetAwaiter() => new Awaiter(AsTask().GetAwaiter());
+        public Awaiter GetAwaiter() => new Awaiter(AsTask());
 
         public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(Task.FromResult(value));
 
         /// <summary>
-        /// Resumes later as Task.Yield does: on the current SynchronizationContext when there is
-        /// one, else on the thread pool.
+        /// Completes during the next Application.RunFrame, on the thread that calls it.
         /// </summary>
-        public static YieldAwaitable Yield() => Task.Yield();
+        public static UniTask Yield()
+        {
+            var source = new TaskCompletionSource();
+            Application.AddFrameStep(source.TrySetResult);
+            return new UniTask(source.Task);
+        }
 
-        public static UniTask Delay(TimeSpan delay) => new UniTask(Task.Delay(delay));
+        /// <summary>
+        /// Completes during the first Application.RunFrame at which the delay of game time (the
+        /// frames' Time.deltaTime summed) has passed since the call.
+        /// </summary>
+        public static UniTask Delay(TimeSpan delay)
+        {
+            var source = new TaskCompletionSource();
+            double elapsed = 0;
+            Application.AddFrameStep(() => (elapsed += Time.deltaTime) >= delay.TotalSeconds && source.TrySetResult());
+            return new UniTask(source.Task);
+        }
 
         /// <summary>
         /// Completes when every task of the sequence has; the sequence is read once, at the call.
@@ -41,14 +58,19 @@ namespace Cysharp.Threading.Tasks
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
-            private readonly TaskAwaiter _awaiter;
+            private readonly Task _task;
 
-            internal Awaiter(TaskAwaiter awaiter) { _awaiter = awaiter; }
+            internal Awaiter(Task task) { _task = task; }
 
-            public bool IsCompleted => _awaiter.IsCompleted;
-            public void GetResult() => _awaiter.GetResult();
-            public void OnCompleted(Action continuation) => _awaiter.OnCompleted(continuation);
-            public void UnsafeOnCompleted(Action continuation) => _awaiter.UnsafeOnCompleted(continuation);
+            public bool IsCompleted => _task.IsCompleted;
+            public void GetResult() => _task.GetAwaiter().GetResult();
+
+            /// <summary>
+            /// Resumes on the thread that completes the task, as UniTask does: no context is
+            /// captured, so a frame's Yield or Delay resumes on the frame pump.
+            /// </summary>
+            public void OnCompleted(Action continuation) => _task.ContinueWith(_ => continuation(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+            public void UnsafeOnCompleted(Action continuation) => OnCompleted(continuation);
         }
     }
 
@@ -64,7 +86,7 @@ namespace Cysharp.Threading.Tasks
 
         internal Task<T> AsTask() => _task ?? Task.FromResult(default(T));
 
-        public Awaiter GetAwaiter() => new Awaiter(AsTask().GetAwaiter());
+        public Awaiter GetAwaiter() => new Awaiter(AsTask());
 
         /// <summary>
         /// Gives (true, default) when the timeout passes first, else (false, result); the task
@@ -73,21 +95,26 @@ namespace Cysharp.Threading.Tasks
         public async UniTask<(bool IsTimeout, T Result)> TimeoutWithoutException(TimeSpan timeout)
         {
             Task<T> task = AsTask();
-            if (await Task.WhenAny(task, Task.Delay(timeout)) != task)
+            if (await new UniTask<Task>(Task.WhenAny(task, UniTask.Delay(timeout).AsTask())) != task)
                 return (true, default);
             return (false, await task);
         }
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
-            private readonly TaskAwaiter<T> _awaiter;
+            private readonly Task<T> _task;
 
-            internal Awaiter(TaskAwaiter<T> awaiter) { _awaiter = awaiter; }
+            internal Awaiter(Task<T> task) { _task = task; }
 
-            public bool IsCompleted => _awaiter.IsCompleted;
-            public T GetResult() => _awaiter.GetResult();
-            public void OnCompleted(Action continuation) => _awaiter.OnCompleted(continuation);
-            public void UnsafeOnCompleted(Action continuation) => _awaiter.UnsafeOnCompleted(continuation);
+            public bool IsCompleted => _task.IsCompleted;
+            public T GetResult() => _task.GetAwaiter().GetResult();
+
+            /// <summary>
+            /// Resumes on the thread that completes the task, as UniTask does: no context is
+            /// captured, so a frame's Yield or Delay resumes on the frame pump.
+            /// </summary>
+            public void OnCompleted(Action continuation) => _task.ContinueWith(_ => continuation(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+            public void UnsafeOnCompleted(Action continuation) => OnCompleted(continuation);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Object, GameObject and components (not the real engine): the
 // members src/ calls, with Unity's messages sent by reflection as the engine would.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -287,27 +288,81 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>Points the copy's references to objects of the copied hierarchy at their copies.</summary>
+		/// <summary>
+		/// Points the copy's references to objects of the copied hierarchy at their copies, and
+		/// gives it its own serialized lists, arrays and [Serializable] class values, as Unity does.
+		/// </summary>
 		internal void Remap(Dictionary<Object, Object> map)
 		{
 			foreach (Component component in _components)
 			{
-				for (Type type = component.GetType(); type != typeof(Component); type = type.BaseType)
-				{
-					foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (typeof(Object).IsAssignableFrom(field.FieldType) && field.GetValue(component) is Object value && map.TryGetValue(value, out Object copy))
-						{
-							field.SetValue(component, copy);
-						}
-					}
-				}
+				RemapFields(component, typeof(Component), map);
 			}
 			foreach (Transform child in transform.Children)
 			{
 				child.gameObject.Remap(map);
 			}
 		}
+
+		private static void RemapFields(object target, Type stopType, Dictionary<Object, Object> map)
+		{
+			for (Type type = target.GetType(); type != stopType; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					object value = field.GetValue(target);
+					bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && !field.IsInitOnly;
+					if (value is Object || serialized)
+					{
+						object copy = CopyValue(value, map);
+						if (!ReferenceEquals(copy, value))
+						{
+							field.SetValue(target, copy);
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// An object of the copied hierarchy becomes its copy; a list, array or [Serializable] class
+		/// value becomes a copy of its own, with its items and serialized fields copied the same way.
+		/// </summary>
+		private static object CopyValue(object value, Dictionary<Object, Object> map)
+		{
+			Type type = value?.GetType();
+			if (value is Object obj)
+			{
+				return map.TryGetValue(obj, out Object copy) ? copy : obj;
+			}
+			if (value is Array array)
+			{
+				var arrayCopy = (Array)array.Clone();
+				for (int i = 0; i < arrayCopy.Length; i++)
+				{
+					arrayCopy.SetValue(CopyValue(arrayCopy.GetValue(i), map), i);
+				}
+				return arrayCopy;
+			}
+			if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var listCopy = (IList)Activator.CreateInstance(type);
+				foreach (object item in list)
+				{
+					listCopy.Add(CopyValue(item, map));
+				}
+				return listCopy;
+			}
+			if (type != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+			{
+				object copy = _memberwiseClone.Invoke(value, null);
+				RemapFields(copy, typeof(object), map);
+				return copy;
+			}
+			return value;
+		}
+
+		private static readonly MethodInfo _memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 
 	public class Component : Object
@@ -362,6 +417,7 @@ namespace UnityEngine
 				behaviour._started = false;
 				behaviour._enableSent = false;
 			}
+			(copy as Renderer)?.ForgetPropertyBlocks();
 			copy.gameObject = owner;
 			return copy;
 		}

@@ -8,7 +8,14 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		private MaterialPropertyBlock _block;
-		private readonly Dictionary<int, MaterialPropertyBlock> _slotBlocks = new Dictionary<int, MaterialPropertyBlock>();
+		private Dictionary<int, MaterialPropertyBlock> _slotBlocks = new Dictionary<int, MaterialPropertyBlock>();
+
+		/// <summary>Property blocks are not serialized, so a copy starts without any.</summary>
+		internal void ForgetPropertyBlocks()
+		{
+			_block = null;
+			_slotBlocks = new Dictionary<int, MaterialPropertyBlock>();
+		}
 
 		public Material[] sharedMaterials { get; set; } = Array.Empty<Material>();
 

@@ -57,13 +57,40 @@ namespace UnityEngine
 			Console.WriteLine("OpenURL: " + url);
 		}
 
+		private static readonly List<Func<bool>> _frameSteps = new List<Func<bool>>();
+
 		/// <summary>
-		/// The stand-in's frame pump, the part of the engine loop a host drives: Start once, then
-		/// Update on every active and enabled behaviour, then LateUpdate.
+		/// Runs step on the pumping thread in each RunFrame after this call until it returns true;
+		/// UniTask's Yield and Delay resume through it.
+		/// </summary>
+		internal static void AddFrameStep(Func<bool> step)
+		{
+			lock (_frameSteps)
+			{
+				_frameSteps.Add(step);
+			}
+		}
+
+		/// <summary>
+		/// The stand-in's frame pump, the part of the engine loop a host drives: the frame steps,
+		/// then Start once, Update on every active and enabled behaviour, then LateUpdate.
 		/// </summary>
 		public static void RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
+			Func<bool>[] steps;
+			lock (_frameSteps)
+			{
+				steps = _frameSteps.ToArray();
+				_frameSteps.Clear();
+			}
+			foreach (Func<bool> step in steps)
+			{
+				if (!step())
+				{
+					AddFrameStep(step);
+				}
+			}
 			Behaviour[] behaviours = GameObject.All.ToArray().Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.Components).OfType<Behaviour>().ToArray();
 			foreach (string message in new[] { "Update", "LateUpdate" })
