@@ -180,7 +180,10 @@ namespace LoG
 
 		public async UniTask<AccountError> IsEmailAddressVerifiedAsync(string emailAddress)
 		{
-			(GetPlayerProfileResult result, PlayFabError error) = await _clientAPI.GetPlayerProfileAsync(new GetPlayerProfileRequest());
+			(GetPlayerProfileResult result, PlayFabError error) = await _clientAPI.GetPlayerProfileAsync(new GetPlayerProfileRequest
+			{
+				ProfileConstraints = new PlayerProfileViewConstraints { ShowContactEmailAddresses = true }
+			});
 			// Not verified until the player confirms that contact address (clicks the mail's link).
 			if (error == null && !result.PlayerProfile.ContactEmailAddresses.Exists(e => e.EmailAddress == emailAddress
 				&& e.VerificationStatus == EmailVerificationStatus.Confirmed)) return AccountOutcome.EmailAddressNotVerified.ToAccountError();

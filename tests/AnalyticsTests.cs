@@ -18,7 +18,12 @@ namespace LoG.Tests
 			public int Hidden = 9;
 		}
 
-		class LevelDone : AnalyticsEvent
+		class WorldEvent : AnalyticsEvent
+		{
+			[AnalyticsProperty("World")] private string _world = "north";
+		}
+
+		class LevelDone : WorldEvent
 		{
 			[AnalyticsProperty("Level")] string _level = "forest";
 			[AnalyticsProperty(IncludeSubProperties = true)] public Score Score { get; } = new Score();
@@ -118,7 +123,7 @@ namespace LoG.Tests
 			Assert.Equal(new Dictionary<string, object>
 			{
 				["BuildId"] = "42", ["BuildType"] = "Release", ["Platform"] = "Linux", ["OS"] = "Ubuntu",
-				["AppSessionId"] = levelDone.AppSessionId, ["EventId"] = levelDone.EventId, ["Level"] = "forest", ["Kills"] = 3
+				["AppSessionId"] = levelDone.AppSessionId, ["EventId"] = levelDone.EventId, ["Level"] = "forest", ["Kills"] = 3, ["World"] = "north"
 			}, levelDone.GetParameters());
 		}
 

@@ -118,6 +118,13 @@ namespace PlayFab.ClientModels
 	{
 		/// <summary>Null for the logged-in player.</summary>
 		public string PlayFabId;
+		public PlayerProfileViewConstraints ProfileConstraints;
+	}
+
+	/// <summary>Which optional parts of a profile are filled.</summary>
+	public class PlayerProfileViewConstraints
+	{
+		public bool ShowContactEmailAddresses;
 	}
 
 	public class GetPlayerProfileResult : PlayFabResultCommon

@@ -164,7 +164,7 @@ namespace PlayFab
 		{
 			Player target = request.PlayFabId == null ? player : Players.Find(p => p.PlayFabId == request.PlayFabId);
 			if (target == null) return Error(PlayFabErrorCode.AccountNotFound, "User not found.");
-			return new GetPlayerProfileResult { PlayerProfile = Profile(target) };
+			return new GetPlayerProfileResult { PlayerProfile = Profile(target, request.ProfileConstraints?.ShowContactEmailAddresses == true) };
 		}
 
 		internal object LinkCustomID(Player player, LinkCustomIDRequest request)
@@ -196,7 +196,7 @@ namespace PlayFab
 			{
 				result.InfoResultPayload = new GetPlayerCombinedInfoResultPayload
 				{
-					PlayerProfile     = info.GetPlayerProfile ? Profile(player) : null,
+					PlayerProfile     = info.GetPlayerProfile ? Profile(player, false) : null,
 					PlayerStatistics  = info.GetPlayerStatistics ? StatisticValues(player, null) : null,
 					TitleData         = info.GetTitleData ? Pick(TitleData, null) : null,
 					UserData          = info.GetUserData ? Records(player.UserData, null) : null,
@@ -218,10 +218,11 @@ namespace PlayFab
 			return MailAddress.TryCreate(text, out MailAddress address) && address.Address == text;
 		}
 
-		private static PlayerProfileModel Profile(Player player)
+		/// <summary>The contact e-mail addresses are filled only when asked for.</summary>
+		private static PlayerProfileModel Profile(Player player, bool showContactEmailAddresses)
 		{
-			var emails = new List<ContactEmailInfoModel>();
-			if (player.ContactEmail != null)
+			var emails = showContactEmailAddresses ? new List<ContactEmailInfoModel>() : null;
+			if (emails != null && player.ContactEmail != null)
 			{
 				emails.Add(new ContactEmailInfoModel { EmailAddress = player.ContactEmail, VerificationStatus = player.ContactEmailStatus });
 			}
