@@ -26,10 +26,14 @@ namespace LoG
 
 		public override void SetValue(string key, string value)
 		{
-			// Only existing keys can be set; a new key is ignored without error.
+			// An existing key is changed in place; a new key gets a record of its own.
 			if (_records.ContainsKey(key))
 			{
 				_records[key].Value = value;
+			}
+			else
+			{
+				_records[key] = new UserDataRecord { Value = value };
 			}
 		}
 

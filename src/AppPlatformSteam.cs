@@ -101,7 +101,7 @@ namespace LoG
 						return StringTableLanguage.Dutch;
 					case "schinese":
 						return StringTableLanguage.SimplifiedChinese;
-					case "korean":
+					case "koreana":
 						return StringTableLanguage.Korean;
 					case "japanese":
 						return StringTableLanguage.Japanese;

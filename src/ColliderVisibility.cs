@@ -102,8 +102,10 @@ namespace LoG
             var transform = collider.transform;
             var worldStart = transform.TransformPoint(localStart);
             var worldEnd = transform.TransformPoint(localEnd);
-            // The local radius is passed on unscaled, unlike the sphere test.
-            return IsCapsuleVisibleWithinPlanes(planes, worldStart, worldEnd, collider.radius);
+            // The radius is scaled by the largest axis of the lossy scale, as in the sphere test.
+            var worldScale = transform.lossyScale;
+            var worldRadius = collider.radius * Mathf.Max(worldScale.x, Mathf.Max(worldScale.y, worldScale.z));
+            return IsCapsuleVisibleWithinPlanes(planes, worldStart, worldEnd, worldRadius);
         }
 
         public static bool IsCapsuleVisibleWithinPlanes(Plane[] planes, CharacterController collider)
@@ -114,7 +116,9 @@ namespace LoG
             var localEnd = collider.center + extends;
             var worldStart = collider.transform.TransformPoint(localStart);
             var worldEnd = collider.transform.TransformPoint(localEnd);
-            return IsCapsuleVisibleWithinPlanes(planes, worldStart, worldEnd, collider.radius);
+            var worldScale = collider.transform.lossyScale;
+            var worldRadius = collider.radius * Mathf.Max(worldScale.x, Mathf.Max(worldScale.y, worldScale.z));
+            return IsCapsuleVisibleWithinPlanes(planes, worldStart, worldEnd, worldRadius);
         }
 
         /// <summary>

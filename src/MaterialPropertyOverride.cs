@@ -195,7 +195,8 @@ namespace LoG
                 {
                     // Reset
                     renderer.GetPropertyBlock(mpb);
-                    ApplyPropertyOverrides(renderer, mpb, 0);
+                    for (int j = 0, jmax = renderer.sharedMaterials.Length; j < jmax; j++)
+                        ApplyPropertyOverrides(renderer, mpb, j);
                 }
                 else
                     { // Apply overridden properties in order
@@ -313,12 +314,10 @@ namespace LoG
         {
             foreach (var materialOverride in overrides)
             {
-                // A property missing on the base material is removed from this list, and the
-                // remaining entries wait until the next call.
+                // A property missing on the base material is skipped.
                 if (!baseMaterial.HasProperty(materialOverride.PropertyName))
                 {
-                    overrides.Remove(materialOverride);
-                    return;
+                    continue;
                 }
                 switch (materialOverride.Type)
                 {
@@ -357,8 +356,7 @@ namespace LoG
                 var blend = materialOverride.BlendCurve.Evaluate(time);
                 if (!baseMaterial.HasProperty(materialOverride.PropertyName))
                 {
-                    overrides.Remove(materialOverride);
-                    return;
+                    continue;
                 }
                 switch (materialOverride.Type)
                 {

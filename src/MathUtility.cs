@@ -90,13 +90,13 @@ namespace LoG
         public static Vector3 ClampDirection(Vector3 direction)
         {
             Vector3 dirNorm = direction.normalized;
-            float signX = Mathf.Sign(dirNorm.z);
-            float signZ = Mathf.Sign(dirNorm.x);
-            float valX = dirNorm.z * signX;
+            float signX = Mathf.Sign(dirNorm.x);
+            float signZ = Mathf.Sign(dirNorm.z);
+            float valX = dirNorm.x * signX;
             float valZ = dirNorm.z * signZ;
-            if (valX - valZ < Mathf.Epsilon)
+            if (Mathf.Abs(valX - valZ) < Mathf.Epsilon)
                 return new Vector3(signX, 0, signZ);
-            else if (valX > valZ)
+            else if (valX < valZ)
                 return new Vector3(0, 0, signZ);
             else
                 return new Vector3(signX, 0, 0);

@@ -26,9 +26,10 @@ namespace LoG
 			    t.localScale	= transform.localScale;
 		    }
 
-            if (maintainRotationOffset)
+            if (maintainRotationOffset && !followTransform)
             {
-                // Adds the prefab's authored rotation on top of the target's rotation.
+                // Adds the prefab's authored rotation on top of the target's rotation; a copy
+                // parented to the target already holds it as its local rotation.
                 ps.transform.Rotate(prefab.transform.rotation.eulerAngles);
             }
 

@@ -74,13 +74,13 @@ namespace LoG.Tests
 		{
 			var (client, users, user) = await MakeAsync();
 			var player = SeedPlayer();
-			player.UserData["level"] = "1";
 			player.UserData["save"] = "{}";
 			await users.LoginCurrentUserWithEmailAddressAsync();
+			// "level" is new to the player; "save" is changed in place.
 			user.Account.UserData.SetValue("level", 7);
 			user.Account.UserData.SetValueJson("save", new Save { Level = 7, Name = "forest" });
 			user.Account.Statistics.SetValue("kills", 12);
-			Assert.Equal(AccountOutcome.Success, await user.Account.UserData.UploadAsync(new List<string> { "level", "save" }));
+			Assert.Equal(AccountOutcome.Success, await user.Account.UserData.UploadAsync(null));
 			Assert.Equal(AccountOutcome.Success, await user.Account.Statistics.UploadAsync(new List<string> { "kills" }));
 			client.Logout(user);
 
@@ -148,11 +148,11 @@ namespace LoG.Tests
 			Assert.False(data.TryGetValue("level", out _));
 			Assert.Equal(3, data.GetAndConvertValue("level", 3));
 			Assert.Equal("default", data.GetJson("save", new Save { Name = "default" }).Name);
-			data.SetValue("unknown", "x");
+			data.SetValue("new", "x");
 			user.Account.Statistics.SetValue("kills", 1);
-			await data.UploadAsync(new List<string> { "unknown" });
+			await data.UploadAsync(new List<string> { "new", "unknown" });
 			await user.Account.Statistics.UploadAsync(new List<string> { "kills", "deaths" });
-			Assert.False(player.UserData.ContainsKey("unknown"));
+			Assert.Equal(new[] { "level", "save", "new" }, player.UserData.Keys);
 			Assert.Equal(new[] { "kills" }, player.Statistics.Keys);
 		}
 	}

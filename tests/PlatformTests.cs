@@ -62,6 +62,14 @@ namespace LoG.Tests
 		}
 
 		[Fact]
+		public void KoreanSteamClientGetsKorean()
+		{
+			AppPlatformSteam platform = StartSteam(true);
+			SteamApps.GameLanguage = "koreana";
+			Assert.Equal(StringTableLanguage.Korean, platform.GetStringTableLanguage());
+		}
+
+		[Fact]
 		public void LanguageAndDockFallBackOutsideTheTable()
 		{
 			AppPlatformSteam platform = StartSteam(true);

@@ -46,20 +46,21 @@ namespace LoG.Tests
 		public void EnabledOverrideFillsSlotBlockOwnOverAsset()
 		{
 			var asset = ScriptableObject.CreateInstance<MaterialPropertyOverrideAsset>();
-			typeof(MaterialPropertyOverrideAsset).GetField("_propertyOverrides", Private).SetValue(asset, new List<V>
-				{ F(7), new V { PropertyName = "_V", Type = ShaderPropertyType.Vector, VectorValue = new Vector4(1, 2, 3, 4) } });
+			// A property the material lacks is skipped, and the entries after it still apply.
+			var assetOverrides = new List<V> { new V { PropertyName = "_Missing", Type = ShaderPropertyType.Float }, F(7),
+				new V { PropertyName = "_V", Type = ShaderPropertyType.Vector, VectorValue = new Vector4(1, 2, 3, 4) } };
+			typeof(MaterialPropertyOverrideAsset).GetField("_propertyOverrides", Private).SetValue(asset, assetOverrides);
 			var texture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
 			var mpo = Make(out Renderer renderer, 0, 1, asset, F(4),
 				new V { PropertyName = "_C", Type = ShaderPropertyType.Color, ColorValue = new Vector4(1, 0.5f, 0.25f, 1) },
-				new V { PropertyName = "_T", Type = ShaderPropertyType.TexEnv, TextureValue = texture },
-				new V { PropertyName = "_Missing", Type = ShaderPropertyType.Float });
+				new V { PropertyName = "_T", Type = ShaderPropertyType.TexEnv, TextureValue = texture });
 
 			MaterialPropertyBlock block = Block(renderer);
 			Assert.Equal(4f, block.GetFloat("_F"));
 			Assert.Equal(new Vector4(1, 2, 3, 4), block.GetVector("_V"));
 			Assert.Equal(new Vector4(1, 0.5f, 0.25f, 1), block.GetVector("_C"));
 			Assert.Same(texture, block.GetTexture("_T"));
-			Assert.Equal(3, mpo.MaterialOverrides[0].PropertyOverrides.Count);
+			Assert.Equal(3, assetOverrides.Count);
 
 			mpo.MaterialOverrides[0].Active = false;
 			mpo.Apply();
@@ -67,6 +68,15 @@ namespace LoG.Tests
 			mpo.MaterialOverrides[0].Active = true;
 			mpo.enabled = false;
 			Assert.True(Block(renderer).isEmpty);
+		}
+
+		[Fact]
+		public void EverySlotSharingOneMaterialIsOverridden()
+		{
+			var mpo = Make(out Renderer renderer, 0, 1, null, F(4));
+			renderer.sharedMaterials = new[] { renderer.sharedMaterials[0], renderer.sharedMaterials[0] };
+			mpo.Apply();
+			Assert.Equal(4f, Block(renderer, 1).GetFloat("_F"));
 		}
 
 		[Fact]
@@ -178,7 +188,8 @@ namespace LoG.Tests
 			Assert.Same(target, followed.transform.parent);
 			Assert.True(followed.transform.position == new Vector3(10, 2, 0));
 			Assert.True(followed.transform.rotation * Vector3.forward == new Vector3(0, 0, -1));
-			Assert.True(manager.PlayEffect(source, target, true).transform.rotation * Vector3.forward == new Vector3(-1, 0, 0));
+			// A followed effect holds the prefab's rotation once, with or without the offset.
+			Assert.True(manager.PlayEffect(source, target, true).transform.rotation * Vector3.forward == new Vector3(0, 0, -1));
 
 			ParticleSystem placed = manager.PlayEffect(source, target, false, false);
 			Assert.Null(placed.transform.parent);

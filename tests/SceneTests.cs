@@ -142,6 +142,23 @@ namespace LoG.Tests
 		}
 
 		[Fact]
+		public void ScaledCapsuleRadiusReachesIntoView()
+		{
+			Plane[] planes = { new Plane(Vector3.right, Vector3.zero) };
+			foreach (Type type in new[] { typeof(CapsuleCollider), typeof(CharacterController) })
+			{
+				var collider = (Collider)new GameObject(type.Name, type).GetComponent(type);
+				collider.transform.localScale = new Vector3(3, 1, 1);
+				var visible = new[] { -1.2f, -2f }.Select(x =>
+				{
+					collider.transform.position = new Vector3(x, 0, -50);
+					return ColliderVisibility.GetVisibilityFunction(collider)(planes, collider);
+				});
+				Assert.Equal(new[] { true, false }, visible);
+			}
+		}
+
+		[Fact]
 		public void CullingFollowsEndCapsScaleRotationAndNoPlanes()
 		{
 			Plane[] planes = { new Plane(Vector3.right, Vector3.zero) };

@@ -127,6 +127,22 @@ namespace LoG.Tests
 		}
 
 		[Fact]
+		public void ClampDirectionGivesNearestAxisKeepingSign()
+		{
+			var cases = new[]
+			{
+				(new Vector3(0, 0, 1), new Vector3(0, 0, 1)), (new Vector3(0, 0, -1), new Vector3(0, 0, -1)),
+				(new Vector3(1, 0, 0), new Vector3(1, 0, 0)), (new Vector3(-1, 0, 0), new Vector3(-1, 0, 0)),
+				(new Vector3(3, 0, 1), new Vector3(1, 0, 0)), (new Vector3(-1, 0, 2), new Vector3(0, 0, 1)),
+				(new Vector3(1, 0, -1), new Vector3(1, 0, -1))
+			};
+			foreach (var (direction, expected) in cases)
+			{
+				Assert.Equal(expected, MathUtility.ClampDirection(direction));
+			}
+		}
+
+		[Fact]
 		public void UtilitiesFollowTheirRules()
 		{
 			Assert.True(MathUtility.CircleCircleCollision(Vector3.zero, 1, new Vector3(1, 5, 1), 1));
