@@ -221,12 +221,12 @@ namespace PlayFab
 		/// <summary>The contact e-mail addresses are filled only when asked for.</summary>
 		private static PlayerProfileModel Profile(Player player, bool showContactEmailAddresses)
 		{
-			var emails = showContactEmailAddresses ? new List<ContactEmailInfoModel>() : null;
-			if (emails != null && player.ContactEmail != null)
+			var emails = new List<ContactEmailInfoModel>();
+			if (player.ContactEmail != null)
 			{
 				emails.Add(new ContactEmailInfoModel { EmailAddress = player.ContactEmail, VerificationStatus = player.ContactEmailStatus });
 			}
-			return new PlayerProfileModel { PlayerId = player.PlayFabId, DisplayName = player.DisplayName, ContactEmailAddresses = emails };
+			return new PlayerProfileModel { PlayerId = player.PlayFabId, DisplayName = player.DisplayName, ContactEmailAddresses = showContactEmailAddresses ? emails : null };
 		}
 
 		/// <summary>

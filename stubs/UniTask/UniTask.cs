@@ -32,12 +32,7 @@ namespace Cysharp.Threading.Tasks
         /// <summary>
         /// Completes during the next Application.RunFrame, on the thread that calls it.
         /// </summary>
-        public static UniTask Yield()
-        {
-            var source = new TaskCompletionSource();
-            Application.AddFrameStep(source.TrySetResult);
-            return new UniTask(source.Task);
-        }
+        public static UniTask Yield() => Delay(TimeSpan.Zero);
 
         /// <summary>
         /// Completes during the first Application.RunFrame at which the delay of game time (the
