@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
@@ -141,10 +142,11 @@ namespace LoG
 		public async UniTask<AccountError> WaitForEmailAddressVerificationAsync(string emailAddress, TimeSpan interval, TimeSpan timeout)
 		{
 			// Polls until the profile call succeeds; any error counts as "not yet verified" and is
-			// retried after the interval.
+			// retried after the interval, until the wait times out.
+			CancellationTokenSource polling = new CancellationTokenSource();
 			async UniTask<AccountError> _server_GetPlayerProfile()
 			{
-				while (true)
+				while (!polling.IsCancellationRequested)
 				{
 					// Check the player's profile on PlayFab
 					//
@@ -155,14 +157,16 @@ namespace LoG
 					//
 					await UniTask.Delay(interval);
 				}
+				return PlayfabExtensions.ToAccountError(AccountOutcome.EmailVerificationTimeout);
 			}
 
 			bool  timedOut;
 			AccountError error;
 
 			(timedOut, error) = await _server_GetPlayerProfile().TimeoutWithoutException(timeout);
-			// On timeout the polling is abandoned and a timeout outcome is returned instead of the
-			// last error.
+			polling.Cancel();
+			// On timeout the polling stops and a timeout outcome is returned instead of the last
+			// error.
 			return timedOut ? PlayfabExtensions.ToAccountError(AccountOutcome.EmailVerificationTimeout) : error;
 		}
 

@@ -185,14 +185,16 @@ namespace LoG
             // The filter enum is passed as a raw integer, so its order must match stb's filter
             // numbering. The -1 means no alpha channel.
             int num = StbImageResize.stbir_resize_uint8_generic(inputPointer, Width, Height, Stride, newData, width, height, size, channelCount, -1, 0, 1, (int)filter, IsSRGB ? 1 : 0, null);
+            // A failed resize frees the new buffer and leaves the image as it was.
+            if (num != 1)
+            {
+                Free(newData);
+                throw new Exception(StbImage.LastError);
+            }
             Width = width;
             Height = height;
             ChannelCount = channelCount;
             Data = newData;
-            if (num != 1)
-            {
-                throw new Exception(StbImage.LastError);
-            }
             // The old pixels are released only after the resize succeeded and the new buffer is in
             // place.
             Free(inputPointer);

@@ -192,10 +192,10 @@ public class PhysicsWorld
             queryTriggerInteraction))
         {
             yield return hitInfo;
-            float distance = hitInfo.distance;
+            // A hit at distance zero would leave the position and range unchanged, so the ray
+            // restarts at least a small step past the hit surface.
+            float distance = Mathf.Max(hitInfo.distance, 1e-4f);
             maxDistance -= distance;
-            // Restarting exactly on the hit surface means a hit at distance zero would leave the
-            // position and range unchanged.
             position += direction * distance;
         }
     }
@@ -221,11 +221,14 @@ public class PhysicsWorld
 
     /// <summary>
     /// Despite its name, this runs every raycast at once on the calling thread against this scene,
-    /// not through the job system.
+    /// not through the job system. The dependency is completed first, so a job that fills the
+    /// commands or reads the results is done before they are used, and the handle returned is
+    /// already complete.
     /// </summary>
     public JobHandle ScheduleRaycastBatch(NativeArray<RaycastCommand> commands, NativeArray<RaycastHit> results,
         int minCommandsPerJob, JobHandle dependsOn = default)
     {
+        dependsOn.Complete();
         for (int i = 0, cnt = commands.Length; i < cnt; i++)
         {
             var cmd = commands[i];
@@ -234,9 +237,6 @@ public class PhysicsWorld
             results[i] = result;
         }
         
-        // The dependency is completed only after the raycasts have run, and the handle returned is
-        // already complete.
-        dependsOn.Complete();
         return new JobHandle();
     }
 }

@@ -52,7 +52,7 @@ namespace LoG
                 if (!Directory.Exists(dirPath))
                     Directory.CreateDirectory(dirPath);
             }
-            return File.OpenWrite(path);
+            return File.Create(path);
         }
 
         protected abstract string GetSaveDataPath(SaveGameCategory category);

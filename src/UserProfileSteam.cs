@@ -31,10 +31,15 @@ namespace LoG
 
 		~UserProfileSteam()
 		{
-			// Destroys the Unity textures that belong to this profile when it is finalized.
-			DestroyTexture(ref _smallProfilePic);
-			DestroyTexture(ref _mediumProfilePic);
-			DestroyTexture(ref _largeProfilePic);
+			// Destroys the Unity textures that belong to this profile when it is finalized. The
+			// finalizer runs on the GC's thread, where Unity refuses to destroy objects, so the
+			// textures are destroyed on the main thread in the next frame.
+			UniTask.Post(() =>
+			{
+				DestroyTexture(ref _smallProfilePic);
+				DestroyTexture(ref _mediumProfilePic);
+				DestroyTexture(ref _largeProfilePic);
+			});
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using PlayFab;
 using Steamworks;
@@ -130,7 +131,11 @@ namespace LoG.Tests
 			TimeSpan interval = TimeSpan.FromSeconds(0.05), timeout = TimeSpan.FromSeconds(0.5);
 
 			Assert.Equal(AccountOutcome.EmailAddressNotVerified, (await client.IsEmailAddressVerifiedAsync("a@example.com")).Outcome);
+			Func<bool>[] before = Frames.Pending();
 			Assert.Equal(AccountOutcome.EmailVerificationTimeout, Frames.Pump(client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout)).Outcome);
+			// The timed-out wait stops polling: once an interval has passed, none of its steps is left.
+			Frames.Run(10);
+			Assert.Empty(Frames.Pending().Except(before));
 			PlayFabTitleService.Instance.ConfirmContactEmail("a@example.com");
 			Assert.Null(Frames.Pump(client.WaitForEmailAddressVerificationAsync("a@example.com", interval, timeout)));
 		}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
@@ -24,6 +26,25 @@ namespace LoG.Tests
 			UniTask.Awaiter awaiter = task.GetAwaiter();
 			Pump(() => awaiter.IsCompleted);
 			awaiter.GetResult();
+		}
+
+		/// <summary>Pumps the given number of frames.</summary>
+		public static void Run(int frames)
+		{
+			for (int frame = 0; frame < frames; frame++)
+			{
+				Application.RunFrame(DeltaTime);
+			}
+		}
+
+		/// <summary>The frame steps, Yield and Delay among them, that wait for a later frame.</summary>
+		public static Func<bool>[] Pending()
+		{
+			var steps = (List<Func<bool>>)typeof(Application).GetField("_frameSteps", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			lock (steps)
+			{
+				return steps.ToArray();
+			}
 		}
 
 		private static void Pump(Func<bool> done)

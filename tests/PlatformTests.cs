@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using LoG;
 using Steamworks;
 using UnityEngine;
@@ -136,6 +138,22 @@ namespace LoG.Tests
 			SteamUtils.Images[3] = (184, 184, RowNumbered(184));
 			user.Profile.RefreshAsync().GetAwaiter().GetResult();
 			Assert.Equal(184, user.Profile.LargeProfilePic.height);
+
+			// A finalized profile's textures are destroyed in the next frame, not on the GC's thread.
+			Texture2D avatar = AvatarOfDroppedProfile(user.Id);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			Assert.True(avatar != null);
+			Frames.Run(1);
+			Assert.True(avatar == null);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static Texture2D AvatarOfDroppedProfile(UserId userId)
+		{
+			var profile = new UserProfileSteam(userId);
+			profile.RefreshAsync();
+			return profile.SmallProfilePic;
 		}
 
 		[Fact]

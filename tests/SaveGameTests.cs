@@ -109,8 +109,10 @@ namespace LoG.Tests
 			Assert.False(fresh.KeyExists(Default, "gold"));
 			Assert.Equal(2, fresh.GetInt(Default, "keep"));
 
+			long kept = new FileInfo(path).Length;
 			fresh.ClearCategory(Default);
 			await fresh.SaveAsync();
+			Assert.True(new FileInfo(path).Length < kept);
 			Assert.False((await InitAsync<SaveGameUserFile>(folder)).KeyExists(Default, "keep"));
 			Directory.Delete(folder, true);
 		}

@@ -47,6 +47,11 @@ namespace Cysharp.Threading.Tasks
         }
 
         /// <summary>
+        /// Runs the action during the next Application.RunFrame, on the thread that calls it.
+        /// </summary>
+        public static void Post(Action action) => Application.AddFrameStep(() => { action(); return true; });
+
+        /// <summary>
         /// Completes when every task of the sequence has; the sequence is read once, at the call.
         /// </summary>
         public static UniTask WhenAll(params IEnumerable<UniTask> tasks) => new UniTask(Task.WhenAll(tasks.Select(task => task.AsTask())));
