@@ -14,7 +14,7 @@ namespace LoG
 			// The length prefix counts from the position before the prefix itself, so it includes
 			// its own 4 bytes.
 			long startPos = stream.Position;
-			long limit = startPos + (long)await StreamExtensions.ReadUIntAsync(stream);
+			long limit = startPos + await StreamExtensions.ReadUIntAsync(stream);
 			
 			return await DeserializeAsync(instance, stream, limit);
 		}
@@ -40,15 +40,13 @@ namespace LoG
 					// normal vector.
 					case 10:
 					{
-						var val = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
-						instance.normal = val;
+						instance.normal = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
 						continue;
 					}
 					// 21 is field 2 with wire type 5 (32-bit): the distance as a float.
 					case 21:
 					{
-						var val = await ProtocolParser.ReadSingleAsync(stream);
-						instance.distance = val;
+						instance.distance = await ProtocolParser.ReadSingleAsync(stream);
 						continue;
 					}
 				}
@@ -66,7 +64,7 @@ namespace LoG
 
 		public static async UniTask SerializeAsync(this UnityEngine.Plane instance, Stream stream)
 		{
-			long pos_Plane = stream.Position;
+			long startPos = stream.Position;
 			// Leaves a 4-byte gap for the size, which is filled in afterwards. This requires a
 			// seekable stream.
 			stream.Position += 4;
@@ -78,13 +76,13 @@ namespace LoG
 			//distance
 			await ProtocolParser.WriteSingleAsync(stream, instance.distance);
 
-			long pos_end = stream.Position;
-			stream.Position = pos_Plane;
+			long endPos = stream.Position;
+			stream.Position = startPos;
 			// Size includes the gap itself, matching how the reader computes its limit.
-			uint size = (uint)(pos_end - pos_Plane);
+			uint size = (uint)(endPos - startPos);
 
 			await stream.WriteUIntAsync(size);
-			stream.Position = pos_end;
+			stream.Position = endPos;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace LoG
 		public static async UniTask<UnityEngine.Quaternion> DeserializeStructAsync(this UnityEngine.Quaternion instance, Stream stream)
 		{
 			long startPos = stream.Position;
-			long limit = startPos + (long)await StreamExtensions.ReadUIntAsync(stream);
+			long limit = startPos + await StreamExtensions.ReadUIntAsync(stream);
 			
 			return await DeserializeAsync(instance, stream, limit);
 		}
@@ -40,26 +40,22 @@ namespace LoG
 				{
 					case 13:
 					{
-						var val = await ProtocolParser.ReadSingleAsync(stream);
-						instance.x = val;
+						instance.x = await ProtocolParser.ReadSingleAsync(stream);
 						continue;
 					}
 					case 21:
 					{
-						var val = await ProtocolParser.ReadSingleAsync(stream);
-						instance.y = val;
+						instance.y = await ProtocolParser.ReadSingleAsync(stream);
 						continue;
 					}
 					case 29:
 					{
-						var val = await ProtocolParser.ReadSingleAsync(stream);
-						instance.z = val;
+						instance.z = await ProtocolParser.ReadSingleAsync(stream);
 						continue;
 					}
 					case 37:
 					{
-						var val = await ProtocolParser.ReadSingleAsync(stream);
-						instance.w = val;
+						instance.w = await ProtocolParser.ReadSingleAsync(stream);
 						continue;
 					}
 				}
@@ -75,7 +71,7 @@ namespace LoG
 
 		public static async UniTask SerializeAsync(this UnityEngine.Quaternion instance, Stream stream)
 		{
-			long pos_Quaternion = stream.Position;
+			long startPos = stream.Position;
 			// The size is patched in at the end, so the stream must be seekable.
 			stream.Position += 4;
 			await stream.WriteByteAsync(13);
@@ -94,14 +90,14 @@ namespace LoG
 			//w
 			await ProtocolParser.WriteSingleAsync(stream, instance.w);
 
-			long pos_end = stream.Position;
-			stream.Position = pos_Quaternion;
+			long endPos = stream.Position;
+			stream.Position = startPos;
 			// Example: 4 prefix bytes plus four fields of 1 key byte and a 4-byte float each gives
 			// 4 + 4×5 = 24, and the reader's limit becomes start + 24.
-			uint size = (uint)(pos_end - pos_Quaternion);
+			uint size = (uint)(endPos - startPos);
 
 			await stream.WriteUIntAsync(size);
-			stream.Position = pos_end;
+			stream.Position = endPos;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace LoG
 		public static async UniTask<Ray> DeserializeStructAsync(this Ray instance, Stream stream)
 		{
 			long startPos = stream.Position;
-			long limit = startPos + (long)await StreamExtensions.ReadUIntAsync(stream);
+			long limit = startPos + await StreamExtensions.ReadUIntAsync(stream);
 			
 			return await DeserializeAsync(instance, stream, limit);
 		}
@@ -38,14 +38,12 @@ namespace LoG
 					// nested vectors. Fields can arrive in any order.
 					case 10:
 					{
-						var val = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
-						instance.direction = val;
+						instance.direction = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
 						continue;
 					}
 					case 18:
 					{
-						var val = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
-						instance.origin = val;
+						instance.origin = await Vector3Serializer.DeserializeStructAsync(default(UnityEngine.Vector3), stream);
 						continue;
 					}
 				}
@@ -63,7 +61,7 @@ namespace LoG
 
 		public static async UniTask SerializeAsync(this Ray instance, Stream stream)
 		{
-			long pos_Ray = stream.Position;
+			long startPos = stream.Position;
 			// Reserves 4 bytes for the length, which is written once both vectors are in place.
 			// The stream must support seeking.
 			stream.Position += 4;
@@ -75,14 +73,14 @@ namespace LoG
 			//origin
 			await Vector3Serializer.SerializeAsync(instance.origin, stream);
 
-			long pos_end = stream.Position;
-			stream.Position = pos_Ray;
+			long endPos = stream.Position;
+			stream.Position = startPos;
 			// The length covers the reserved prefix too, so the reader's start-plus-size limit
 			// lands exactly at the end.
-			uint size = (uint)(pos_end - pos_Ray);
+			uint size = (uint)(endPos - startPos);
 
 			await stream.WriteUIntAsync(size);
-			stream.Position = pos_end;
+			stream.Position = endPos;
 		}
 	}
 }
