@@ -144,7 +144,7 @@ namespace LoG
 			// Polls until the profile call succeeds; any error counts as "not yet verified" and is
 			// retried after the interval, until the wait times out.
 			CancellationTokenSource polling = new CancellationTokenSource();
-			async UniTask<AccountError> _server_GetPlayerProfile()
+			async UniTask<AccountError> PollUntilVerifiedAsync()
 			{
 				while (!polling.IsCancellationRequested)
 				{
@@ -163,7 +163,7 @@ namespace LoG
 			bool  timedOut;
 			AccountError error;
 
-			(timedOut, error) = await _server_GetPlayerProfile().TimeoutWithoutException(timeout);
+			(timedOut, error) = await PollUntilVerifiedAsync().TimeoutWithoutException(timeout);
 			polling.Cancel();
 			// On timeout the polling stops and a timeout outcome is returned instead of the last
 			// error.

@@ -94,11 +94,11 @@ namespace LoG
             collider.UpdateTransformFromAttachedRigidbody();
             // Half the height is applied along the collider's chosen axis (0, 1 or 2) to get the
             // two end points. For example, a height of 2 moves each end 1 unit from the center.
-            var extends = collider.height * 0.5f;
+            var halfHeight = collider.height * 0.5f;
             var localStart = collider.center;
-            localStart[collider.direction] -= extends;
+            localStart[collider.direction] -= halfHeight;
             var localEnd = collider.center;
-            localEnd[collider.direction] += extends;
+            localEnd[collider.direction] += halfHeight;
             var transform = collider.transform;
             var worldStart = transform.TransformPoint(localStart);
             var worldEnd = transform.TransformPoint(localEnd);
@@ -111,9 +111,9 @@ namespace LoG
         public static bool IsCapsuleVisibleWithinPlanes(Plane[] planes, CharacterController collider)
         {
             // A character controller's capsule always runs along the local Y axis.
-            var extends = new Vector3(0f, collider.height * 0.5f, 0f);
-            var localStart = collider.center - extends;
-            var localEnd = collider.center + extends;
+            var halfHeight = new Vector3(0f, collider.height * 0.5f, 0f);
+            var localStart = collider.center - halfHeight;
+            var localEnd = collider.center + halfHeight;
             var worldStart = collider.transform.TransformPoint(localStart);
             var worldEnd = collider.transform.TransformPoint(localEnd);
             var worldScale = collider.transform.lossyScale;

@@ -27,8 +27,6 @@ namespace LoG
 			_loader = new CommandletLoader();
 			_loader.Initialize(_commandLineArgs, _editorCommandLineArgs);
 
-			string commandlet = _commandlet;
-
 			// Subscribes before execution, so a commandlet that completes synchronously is still
 			// handled.
 			_loader.EventCommandletCompleted += delegate (bool isQuitting)
@@ -42,7 +40,7 @@ namespace LoG
 				}
 			};
 
-			_loader.ExecuteCommandlet(commandlet);
+			_loader.ExecuteCommandlet(_commandlet);
 		}
 
 		void Update()

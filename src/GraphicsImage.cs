@@ -31,11 +31,11 @@ namespace LoG
                 // Requests of up to 128 bytes reuse one buffer. Larger ones get a buffer of the
                 // requested size, so Read never writes past its end.
                 byte[] buffer = size <= _readBuffer.Length ? _readBuffer : new byte[size];
-                int num = _stream.Read(buffer, 0, size);
+                int bytesRead = _stream.Read(buffer, 0, size);
                 // Only the bytes actually read are copied, which can be fewer than size near the
                 // end of the stream.
-                Marshal.Copy(buffer, 0, (IntPtr)data, num);
-                return num;
+                Marshal.Copy(buffer, 0, (IntPtr)data, bytesRead);
+                return bytesRead;
             }
 
             private unsafe int SkipCallback(void* userData, int offset)
@@ -130,15 +130,15 @@ namespace LoG
             int channelsInFile = 0;
             // stb reports success as 1. The sizes are copied out even on failure, when they may
             // still be 0.
-            int num = StbImage.stbi_info_from_callbacks(callbacks, null, &outWidth, &outHeight, &channelsInFile);
+            int result = StbImage.stbi_info_from_callbacks(callbacks, null, &outWidth, &outHeight, &channelsInFile);
             width = outWidth;
             height = outHeight;
             channelCount = channelsInFile;
-            if (num != 1)
+            if (result != 1)
             {
                 Debug.LogWarning(StbImage.LastError);
             }
-            return num == 1;
+            return result == 1;
         }
 
         public static GraphicsImage LoadFromFile(string path, bool isSRGB)
@@ -184,9 +184,9 @@ namespace LoG
             byte* newData = (byte*)Malloc(size * height);
             // The filter enum is passed as a raw integer, so its order must match stb's filter
             // numbering. The -1 means no alpha channel.
-            int num = StbImageResize.stbir_resize_uint8_generic(inputPointer, Width, Height, Stride, newData, width, height, size, channelCount, -1, 0, 1, (int)filter, IsSRGB ? 1 : 0, null);
+            int result = StbImageResize.stbir_resize_uint8_generic(inputPointer, Width, Height, Stride, newData, width, height, size, channelCount, -1, 0, 1, (int)filter, IsSRGB ? 1 : 0, null);
             // A failed resize frees the new buffer and leaves the image as it was.
-            if (num != 1)
+            if (result != 1)
             {
                 Free(newData);
                 throw new Exception(StbImage.LastError);
@@ -214,33 +214,33 @@ namespace LoG
             // order.
             StbImageWrite.WriteCallback func = delegate (void* context, void* data, int size)
             {
-                using (UnmanagedMemoryStream source = new UnmanagedMemoryStream((byte*)data, unchecked(size)))
+                using (UnmanagedMemoryStream source = new UnmanagedMemoryStream((byte*)data, size))
                 {
                     source.CopyTo(stream);
                 }
                 return 1;
             };
-            int num = 0;
+            int result = 0;
             switch (format)
             {
                 case GraphicsImageFormat.BMP:
-                    num = StbImageWrite.stbi_write_bmp_to_func(func, null, Width, Height, ChannelCount, Data);
+                    result = StbImageWrite.stbi_write_bmp_to_func(func, null, Width, Height, ChannelCount, Data);
                     break;
                 case GraphicsImageFormat.TGA:
-                    num = StbImageWrite.stbi_write_tga_to_func(func, null, Width, Height, ChannelCount, Data);
+                    result = StbImageWrite.stbi_write_tga_to_func(func, null, Width, Height, ChannelCount, Data);
                     break;
                 case GraphicsImageFormat.PNG:
                     // Only PNG takes a row stride. The other writers assume tightly packed rows.
-                    num = StbImageWrite.stbi_write_png_to_func(func, null, Width, Height, ChannelCount, Data, Stride);
+                    result = StbImageWrite.stbi_write_png_to_func(func, null, Width, Height, ChannelCount, Data, Stride);
                     break;
                 case GraphicsImageFormat.JPG:
                     // Quality is used only by the JPG writer.
-                    num = StbImageWrite.stbi_write_jpg_to_func(func, null, Width, Height, ChannelCount, Data, quality);
+                    result = StbImageWrite.stbi_write_jpg_to_func(func, null, Width, Height, ChannelCount, Data, quality);
                     break;
                 default:
                     throw new ArgumentException("Invalid format: " + format.ToString());
             }
-            if (num != 1)
+            if (result != 1)
             {
                 throw new Exception(StbImage.LastError);
             }
@@ -258,7 +258,7 @@ namespace LoG
 
         public unsafe int StreamWriteCallback(Stream stream, void* context, void* data, int size)
         {
-            using (UnmanagedMemoryStream source = new UnmanagedMemoryStream((byte*)data, unchecked(size)))
+            using (UnmanagedMemoryStream source = new UnmanagedMemoryStream((byte*)data, size))
             {
                 source.CopyTo(stream);
             }

@@ -125,14 +125,13 @@ namespace LoG
             _init = false;
 
             var rendererList = Renderers.Where(r => r != null);
-            foreach (var rendererClear in rendererList)
+            foreach (var renderer in rendererList)
             {
                 // Clears both the whole-renderer block and each slot's block.
-                rendererClear.SetPropertyBlock(null);
-                var sharedMaterialsCount = rendererClear.sharedMaterials.Length;
-                for (int i = 0, imax = sharedMaterialsCount; i < imax; i++)
+                renderer.SetPropertyBlock(null);
+                for (int i = 0, imax = renderer.sharedMaterials.Length; i < imax; i++)
                 {
-                    rendererClear.SetPropertyBlock(null, i);
+                    renderer.SetPropertyBlock(null, i);
                 }
             }
         }
@@ -312,29 +311,29 @@ namespace LoG
         /// </summary>
         private void ApplyOverrides(MaterialPropertyBlock mpb, List<ShaderPropertyValue> overrides, Material baseMaterial)
         {
-            foreach (var materialOverride in overrides)
+            foreach (var propertyOverride in overrides)
             {
                 // A property missing on the base material is skipped.
-                if (!baseMaterial.HasProperty(materialOverride.PropertyName))
+                if (!baseMaterial.HasProperty(propertyOverride.PropertyName))
                 {
                     continue;
                 }
-                switch (materialOverride.Type)
+                switch (propertyOverride.Type)
                 {
                     case ShaderPropertyType.Color:
-                        mpb.SetVector(materialOverride.PropertyName, materialOverride.ColorValue);
+                        mpb.SetVector(propertyOverride.PropertyName, propertyOverride.ColorValue);
                         break;
                     case ShaderPropertyType.Float:
                     case ShaderPropertyType.Range:
-                        mpb.SetFloat(materialOverride.PropertyName, materialOverride.FloatValue);
+                        mpb.SetFloat(propertyOverride.PropertyName, propertyOverride.FloatValue);
                         break;
                     case ShaderPropertyType.Vector:
-                        mpb.SetVector(materialOverride.PropertyName, materialOverride.VectorValue);
+                        mpb.SetVector(propertyOverride.PropertyName, propertyOverride.VectorValue);
                         break;
                     case ShaderPropertyType.TexEnv:
-                        if (materialOverride.TextureValue != null)
+                        if (propertyOverride.TextureValue != null)
                         {
-                            mpb.SetTexture(materialOverride.PropertyName, materialOverride.TextureValue);
+                            mpb.SetTexture(propertyOverride.PropertyName, propertyOverride.TextureValue);
                         }
                         break;
                 }
@@ -349,32 +348,32 @@ namespace LoG
                 return;
             }
 
-            foreach (var materialOverride in overrides)
+            foreach (var propertyOverride in overrides)
             {
                 // 0 keeps the material's own value and 1 gives the override. Textures cannot
                 // blend, so they switch once blend passes 0.5.
-                var blend = materialOverride.BlendCurve.Evaluate(time);
-                if (!baseMaterial.HasProperty(materialOverride.PropertyName))
+                var blend = propertyOverride.BlendCurve.Evaluate(time);
+                if (!baseMaterial.HasProperty(propertyOverride.PropertyName))
                 {
                     continue;
                 }
-                switch (materialOverride.Type)
+                switch (propertyOverride.Type)
                 {
                     case ShaderPropertyType.Color:
-                        var color = Color.Lerp(baseMaterial.GetColor(materialOverride.PropertyName), materialOverride.ColorValue, blend);
-                        mpb.SetVector(materialOverride.PropertyName, color);
+                        var color = Color.Lerp(baseMaterial.GetColor(propertyOverride.PropertyName), propertyOverride.ColorValue, blend);
+                        mpb.SetVector(propertyOverride.PropertyName, color);
                         break;
                     case ShaderPropertyType.Float:
                     case ShaderPropertyType.Range:
-                        mpb.SetFloat(materialOverride.PropertyName, Mathf.Lerp(baseMaterial.GetFloat(materialOverride.PropertyName), materialOverride.FloatValue, blend));
+                        mpb.SetFloat(propertyOverride.PropertyName, Mathf.Lerp(baseMaterial.GetFloat(propertyOverride.PropertyName), propertyOverride.FloatValue, blend));
                         break;
                     case ShaderPropertyType.Vector:
-                        mpb.SetVector(materialOverride.PropertyName, Vector4.Lerp(baseMaterial.GetVector(materialOverride.PropertyName), materialOverride.VectorValue, blend));
+                        mpb.SetVector(propertyOverride.PropertyName, Vector4.Lerp(baseMaterial.GetVector(propertyOverride.PropertyName), propertyOverride.VectorValue, blend));
                         break;
                     case ShaderPropertyType.TexEnv:
-                        if (materialOverride.TextureValue != null && blend > 0.5f)
+                        if (propertyOverride.TextureValue != null && blend > 0.5f)
                         {
-                            mpb.SetTexture(materialOverride.PropertyName, materialOverride.TextureValue);
+                            mpb.SetTexture(propertyOverride.PropertyName, propertyOverride.TextureValue);
                         }
                         break;
                 }

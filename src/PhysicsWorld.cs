@@ -159,7 +159,6 @@ public class PhysicsWorld
     public bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask = Physics.DefaultRaycastLayers,
         QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
     {
-        RaycastHit _;
         return _physicsScene.SphereCast(ray.origin, radius, ray.direction, out _, maxDistance, layerMask,
             queryTriggerInteraction);
     }

@@ -228,13 +228,13 @@ namespace LoG
         public PlayFabAsyncResult<UpdateUserTitleDisplayNameResult> UpdateUserTitleDisplayNameAsync(
             UpdateUserTitleDisplayNameRequest request)
         {
-            var asyncRequest = new PlayFabAsyncResult<UpdateUserTitleDisplayNameResult>();
+            var asyncResult = new PlayFabAsyncResult<UpdateUserTitleDisplayNameResult>();
 
             _api.UpdateUserTitleDisplayName(request,
-                result => asyncRequest.TrySetResult(result),
-                error => asyncRequest.TrySetError(error));
+                result => asyncResult.TrySetResult(result),
+                error => asyncResult.TrySetError(error));
 
-            return asyncRequest;
+            return asyncResult;
         }
     }
 }

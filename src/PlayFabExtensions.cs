@@ -6,14 +6,11 @@ namespace LoG
     {
         public static AccountError ToAccountError(this PlayFabError error)
         {
-            var outcome = error.ToAccountOutcome();
-
-            var accountError = new AccountError
+            return new AccountError
             {
-                Outcome = outcome,
+                Outcome = error.ToAccountOutcome(),
                 ErrorMessage = error.GenerateErrorReport()
             };
-            return accountError;
         }
 
         public static AccountError ToAccountError(this AccountOutcome outcome, string errorMessage = null)

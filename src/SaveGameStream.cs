@@ -65,9 +65,7 @@ namespace LoG
         {
             foreach (var pair in _categories)
             {
-                var categoryData = pair.Value;
-                var category = pair.Key;
-                await SaveCategoryDataAsync(category, categoryData);
+                await SaveCategoryDataAsync(pair.Key, pair.Value);
             }
         }
 

@@ -82,9 +82,8 @@ namespace LoG
 
 		public override bool Equals(object other)
 		{
-			if (other is UserId)
+			if (other is UserId typedOther)
 			{
-				UserId typedOther = (UserId)other;
 				return typedOther == this;
 			}
 			else if (other is ulong)

@@ -77,8 +77,8 @@ namespace LoG
 		public bool TrySetPassword(string password)
 		{
 			// Placeholder so the compliance check has a ref target; its details are not used.
-			PasswordPolicyException x = new PasswordPolicyException("");
-			if (!PWDTK.TryPasswordPolicyCompliance(password, _passwordPolicy, ref x))
+			PasswordPolicyException policyException = new PasswordPolicyException("");
+			if (!PWDTK.TryPasswordPolicyCompliance(password, _passwordPolicy, ref policyException))
 			{
 				// A password that breaks the policy leaves any stored hash unchanged.
 				return false;

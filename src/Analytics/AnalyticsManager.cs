@@ -26,13 +26,12 @@ namespace LoG.Analytics
         {
             // The provider is set up through the container so its injected fields are filled
             // before use.
-            _provider = DiContainerExtensions.InjectInstance<AnalyticsProviderPlayFab>(Container, new AnalyticsProviderPlayFab());
-            DiContainerExtensions.InjectInstance<AnalyticsProviderPlayFab>(Container, new AnalyticsProviderPlayFab());
+            _provider = DiContainerExtensions.InjectInstance(Container, new AnalyticsProviderPlayFab());
 
             // Events are registered before the session object is created, so a subclass must not
             // use the session while registering.
             RegisterEvents();
-            _sessionApp = DiContainerExtensions.InjectInstance<SessionApp>(Container, new SessionApp());
+            _sessionApp = DiContainerExtensions.InjectInstance(Container, new SessionApp());
         }
         
         public void Enable()

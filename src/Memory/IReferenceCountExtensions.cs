@@ -11,8 +11,7 @@ namespace LoG.Memory
 		{
 			log = log ?? _defaultLog;
 
-			int val = (++obj.RefCount);
-			return val;
+			return ++obj.RefCount;
 		}
 
 		public static bool Release<T>(this IReferenceCount<T> obj, Log log = null) where T : class
@@ -21,8 +20,7 @@ namespace LoG.Memory
 
 			// Returns true only when the count falls to exactly zero; further releases go negative
 			// and return false.
-			int val = (--obj.RefCount);
-			if (val == 0)
+			if (--obj.RefCount == 0)
 			{
 				return true;
 			}
